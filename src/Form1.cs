@@ -52,7 +52,7 @@ namespace GestGare_Cruscotto
 			try
 			{
 				string percorsoLocale = "C:\\GestGare\\LiveGestGare2.exe";
-				string server = "203.0.113.18";
+				string server = Properties.Settings.Default.ServerFtp;
 				string percorsoRemoto = "/GestGare/LiveGestGare2.exe";
 				string indirizzo = "ftp://" + server + percorsoRemoto;
 				FtpWebRequest ftpWebRequest = (FtpWebRequest)WebRequest.Create(indirizzo);
@@ -98,7 +98,7 @@ namespace GestGare_Cruscotto
 						bool flag3 = dataSet.Tables[0].Rows.Count > 0;
 						if (flag3)
 						{
-							MySqlConnection mySqlConnection = new MySqlConnection("server=203.0.113.40;database=cruscottogestgare;uid=root;port=3306;SslMode=none;UseCompression=True;Pwd=<db-password>");
+							MySqlConnection mySqlConnection = new MySqlConnection(Properties.Settings.Default.ConnessioneMySql);
 							mySqlConnection.Open();
 							string dataOra = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 							FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo("c:\\GestGare\\LiveGestGare2.exe");
@@ -131,7 +131,7 @@ namespace GestGare_Cruscotto
 			try
 			{
 				string percorsoLocale = "C:\\GestGare\\GestGareMain.exe";
-				string server = "203.0.113.18";
+				string server = Properties.Settings.Default.ServerFtp;
 				string percorsoRemoto = "/GestGare/GestGare.exe";
 				string indirizzo = "ftp://" + server + percorsoRemoto;
 				FtpWebRequest ftpWebRequest = (FtpWebRequest)WebRequest.Create(indirizzo);
@@ -178,7 +178,7 @@ namespace GestGare_Cruscotto
 						bool flag2 = dataSet.Tables[0].Rows.Count > 0;
 						if (flag2)
 						{
-							MySqlConnection mySqlConnection = new MySqlConnection("server=203.0.113.40;database=cruscottogestgare;uid=root;port=3306;SslMode=none;UseCompression=True;Pwd=<db-password>");
+							MySqlConnection mySqlConnection = new MySqlConnection(Properties.Settings.Default.ConnessioneMySql);
 							mySqlConnection.Open();
 							string dataOra = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 							FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo("c:\\GestGare\\GestGareMain.exe");
@@ -210,7 +210,7 @@ namespace GestGare_Cruscotto
 		{
 			try
 			{
-				string server = "203.0.113.18";
+				string server = Properties.Settings.Default.ServerFtp;
 				string percorsoRemoto = "/Cruscotto/GestGare.exe";
 				string indirizzo = "ftp://" + server + percorsoRemoto;
 				FtpWebRequest ftpWebRequest = (FtpWebRequest)WebRequest.Create(indirizzo);

@@ -16,6 +16,24 @@ namespace GestGare_Cruscotto.Properties
 			}
 		}
 
+		[ApplicationScopedSetting]
+		public string ServerFtp
+		{
+			get
+			{
+				return (string)this["ServerFtp"];
+			}
+		}
+
+		[ApplicationScopedSetting]
+		public string ConnessioneMySql
+		{
+			get
+			{
+				return (string)this["ConnessioneMySql"];
+			}
+		}
+
 		private static Settings defaultInstance = (Settings)SettingsBase.Synchronized(new Settings());
 	}
 }
