@@ -51,8 +51,9 @@ sleep 1
 export MONO_IOMAP=all MONO_PATH=/GestGare
 gui() { if [ -n "${DISPLAY:-}" ]; then "$@"; else xvfb-run -a "$@"; fi; }
 if [ "$1" = start ]; then
-	# after a self-update the first processes stay without a window (README.md): the time limit ends them
-	gui timeout 60 mono C:/GestGare/GestGare.exe || true
+	# after a self-update the copy and then the replaced program go on (README.md): the display stays until they end,
+	# 60 s at most, for a message box that nobody closes
+	gui timeout 60 sh -c 'mono C:/GestGare/GestGare.exe; while pgrep -f "GestGare(Temp)?\.exe$" >/dev/null; do sleep 1; done' || true
 else
 	gui mono xunit.console.exe GestGare_Cruscotto.Tests.dll -appdomains denied
 fi

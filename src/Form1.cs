@@ -206,7 +206,7 @@ namespace GestGare_Cruscotto
 			}
 		}
 
-		private void controllaaggiornamenticruscotto()
+		private bool controllaaggiornamenticruscotto()
 		{
 			try
 			{
@@ -246,6 +246,7 @@ namespace GestGare_Cruscotto
 						process.StartInfo.UseShellExecute = true;
 						process.Start();
 						Application.Exit();
+						return true;
 					}
 				}
 				else
@@ -259,6 +260,7 @@ namespace GestGare_Cruscotto
 				this.aggiungilista(ex.Message, "SUCCESS");
 				Application.DoEvents();
 			}
+			return false;
 		}
 
 		private void timer2_Tick(object sender, EventArgs e)
@@ -273,13 +275,18 @@ namespace GestGare_Cruscotto
 				process.StartInfo.UseShellExecute = true;
 				process.Start();
 				Application.Exit();
+				return;
 			}
 			bool flag2 = global::System.IO.Path.GetFileName(Assembly.GetEntryAssembly().Location) == "GestGare.exe" && File.Exists("c:/GestGare/tempdwn/GestGareTemp.exe");
 			if (flag2)
 			{
 				File.Delete("c:/Gestgare/tempdwn/GestGareTemp.exe");
 			}
-			this.controllaaggiornamenticruscotto();
+			bool flag3 = this.controllaaggiornamenticruscotto();
+			if (flag3)
+			{
+				return;
+			}
 			this.controllaaggiornamenti();
 			this.controllaaggiornamentilive();
 			this.aggiungilista("Avvio GESTGARE in corso, attendere prego...", "SUCCESS");

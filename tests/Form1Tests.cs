@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -61,18 +62,28 @@ public class Form1Tests
 		return false;
 	}
 
+	// after starting the new Cruscotto, and as that copy, the sequence stops: the started program does it
 	[Fact]
-	public void AvvioConAggiornamenti_EsegueIControlliInOrdine()
+	public void AvvioConAggiornamentoCruscotto_SiFermaDopoAverAvviatoLaCopia()
 	{
 		using (Form1 form = Prepara(Server))
 		{
-			List<string> righe = Esegui(form, "timer2_Tick");
-			Assert.Equal("Aggiornamento Cruscotto disponibile, attendere prego...", righe[0]);
-			Assert.Equal("Aggiornamento GestGare disponibile, attendere prego...", righe[2]);
-			Assert.Equal("Aggiornamento LIVE completato.", righe[righe.Count - 2]);
-			Assert.Equal("Avvio GESTGARE in corso, attendere prego...", righe.Last());
-			Assert.True(Campo<Timer>(form, "timer3").Enabled);
+			Assert.Equal(new[] { "Aggiornamento Cruscotto disponibile, attendere prego...", "Aggiornamento GestGare Completato" }, Esegui(form, "timer2_Tick"));
+			Assert.False(Campo<Timer>(form, "timer3").Enabled);
+			Assert.Equal(Locale, File.GetLastWriteTime("C:/GestGare/GestGareMain.exe"));
 			Assert.True(Avviato("tempdwn/GestGareTemp.exe"));
+		}
+		Prepara(Locale.AddYears(-1)).Dispose();
+		File.Copy("C:/GestGare/GestGare.exe", "C:/GestGare/tempdwn/GestGareTemp.exe", true);
+		using (Process copia = Process.Start("mono", "C:/GestGare/tempdwn/GestGareTemp.exe"))
+		{
+			bool finita = copia.WaitForExit(20000);
+			Assert.True(Avviato("GestGareMain.exe")); // by C:/GestGare/GestGare.exe, which it started
+			if (!finita)
+			{
+				copia.Kill();
+			}
+			Assert.True(finita);
 		}
 	}
 
