@@ -24,6 +24,7 @@ namespace GestGare_Cruscotto
 			bool flag = processesByName.Length != 0;
 			if (flag)
 			{
+				this.timer2.Enabled = false;
 				MessageBox.Show("GestGare è già aperto. La procedura verrà chiusa");
 				Application.Exit();
 			}

@@ -62,6 +62,26 @@ public class Form1Tests
 		return false;
 	}
 
+	// the message waits for OK: behind it nothing is updated or started
+	[Fact]
+	public void GestGareGiaAperto_NonAggiornaENonAvvia()
+	{
+		Prepara(Server).Dispose();
+		File.Copy("/bin/sleep", "GestGareMain", true);
+		using (Process aperto = Process.Start("./GestGareMain", "60"))
+		using (Process cruscotto = Process.Start("mono", "C:/GestGare/GestGare.exe"))
+		{
+			bool finito = cruscotto.WaitForExit(8000);
+			if (!finito)
+			{
+				cruscotto.Kill();
+			}
+			aperto.Kill();
+			Assert.False(finito);
+			Assert.False(File.Exists("avviati.txt"));
+		}
+	}
+
 	// after starting the new Cruscotto, and as that copy, the sequence stops: the started program does it
 	[Fact]
 	public void AvvioConAggiornamentoCruscotto_SiFermaDopoAverAvviatoLaCopia()
