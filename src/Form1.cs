@@ -122,7 +122,7 @@ namespace GestGare_Cruscotto
 			}
 			catch (Exception ex)
 			{
-				this.aggiungilista(ex.Message, "SUCCESS");
+				this.aggiungilista(ex.Message, "ERROR");
 				Application.DoEvents();
 			}
 		}
@@ -202,7 +202,7 @@ namespace GestGare_Cruscotto
 			}
 			catch (Exception ex)
 			{
-				this.aggiungilista(ex.Message, "SUCCESS");
+				this.aggiungilista(ex.Message, "ERROR");
 				Application.DoEvents();
 			}
 		}
@@ -258,7 +258,7 @@ namespace GestGare_Cruscotto
 			}
 			catch (Exception ex)
 			{
-				this.aggiungilista(ex.Message, "SUCCESS");
+				this.aggiungilista(ex.Message, "ERROR");
 				Application.DoEvents();
 			}
 			return false;
