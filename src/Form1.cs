@@ -68,6 +68,7 @@ namespace GestGare_Cruscotto
 					if (flag2)
 					{
 						MessageBox.Show("Il Live è già aperto e non è possibile ultimare l'aggiornamento. Si consiglia di chiuderlo e di riavviare la procedura");
+						ftpWebResponse.Dispose();
 						return;
 					}
 					this.aggiungilista("Aggiornamento LIVE disponibile, attendere prego...", "SUCCESS");
@@ -116,6 +117,7 @@ namespace GestGare_Cruscotto
 				}
 				else
 				{
+					ftpWebResponse.Dispose();
 					this.aggiungilista("Non ci sono aggiornamenti disponibili per LIVE.", "SUCCESS");
 					Application.DoEvents();
 				}
@@ -196,6 +198,7 @@ namespace GestGare_Cruscotto
 				}
 				else
 				{
+					ftpWebResponse.Dispose();
 					this.aggiungilista("Non ci sono aggiornamenti per il GestGare", "SUCCESS");
 					Application.DoEvents();
 				}
@@ -252,6 +255,7 @@ namespace GestGare_Cruscotto
 				}
 				else
 				{
+					ftpWebResponse.Dispose();
 					this.aggiungilista("Non ci sono aggiornamenti per il Cruscotto", "SUCCESS");
 					Application.DoEvents();
 				}
