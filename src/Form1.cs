@@ -20,9 +20,7 @@ namespace GestGare_Cruscotto
 
 		private void Form1_Load(object sender, EventArgs e)
 		{
-			Process[] processesByName = Process.GetProcessesByName("GestGareMain");
-			bool flag = processesByName.Length != 0;
-			if (flag)
+			if (Process.GetProcessesByName("GestGareMain").Length != 0)
 			{
 				this.timer2.Enabled = false;
 				MessageBox.Show("GestGare è già aperto. La procedura verrà chiusa");
@@ -61,11 +59,9 @@ namespace GestGare_Cruscotto
 				ftpWebRequest.Credentials = new NetworkCredential("<ftp-user>", "<ftp-password>");
 				FtpWebResponse ftpWebResponse = (FtpWebResponse)ftpWebRequest.GetResponse();
 				string percorsoFile = "c:\\GestGare\\LiveGestGare2.exe";
-				bool flag = File.GetLastWriteTime(percorsoFile) < ftpWebResponse.LastModified;
-				if (flag)
+				if (File.GetLastWriteTime(percorsoFile) < ftpWebResponse.LastModified)
 				{
-					bool flag2 = Process.GetProcessesByName("LiveGestGare2").Length != 0;
-					if (flag2)
+					if (Process.GetProcessesByName("LiveGestGare2").Length != 0)
 					{
 						MessageBox.Show("Il Live è già aperto e non è possibile ultimare l'aggiornamento. Si consiglia di chiuderlo e di riavviare la procedura");
 						ftpWebResponse.Dispose();
@@ -97,8 +93,7 @@ namespace GestGare_Cruscotto
 						oleDbCommand.CommandText = query;
 						oleDbDataAdapter.SelectCommand = oleDbCommand;
 						oleDbDataAdapter.Fill(dataSet, "tabella");
-						bool flag3 = dataSet.Tables[0].Rows.Count > 0;
-						if (flag3)
+						if (dataSet.Tables[0].Rows.Count > 0)
 						{
 							MySqlConnection mySqlConnection = new MySqlConnection(Properties.Settings.Default.ConnessioneMySql);
 							mySqlConnection.Open();
@@ -142,8 +137,7 @@ namespace GestGare_Cruscotto
 				ftpWebRequest.Credentials = new NetworkCredential("<ftp-user>", "<ftp-password>");
 				FtpWebResponse ftpWebResponse = (FtpWebResponse)ftpWebRequest.GetResponse();
 				string percorsoFile = "c:\\GestGare\\GestGareMain.exe";
-				bool flag = File.GetLastWriteTime(percorsoFile) < ftpWebResponse.LastModified;
-				if (flag)
+				if (File.GetLastWriteTime(percorsoFile) < ftpWebResponse.LastModified)
 				{
 					this.aggiungilista("Aggiornamento GestGare disponibile, attendere prego...", "SUCCESS");
 					Application.DoEvents();
@@ -178,8 +172,7 @@ namespace GestGare_Cruscotto
 						oleDbCommand.CommandText = query;
 						oleDbDataAdapter.SelectCommand = oleDbCommand;
 						oleDbDataAdapter.Fill(dataSet, "tabella");
-						bool flag2 = dataSet.Tables[0].Rows.Count > 0;
-						if (flag2)
+						if (dataSet.Tables[0].Rows.Count > 0)
 						{
 							MySqlConnection mySqlConnection = new MySqlConnection(Properties.Settings.Default.ConnessioneMySql);
 							mySqlConnection.Open();
@@ -221,14 +214,12 @@ namespace GestGare_Cruscotto
 				ftpWebRequest.Method = "MDTM";
 				ftpWebRequest.Credentials = new NetworkCredential("<ftp-user>", "<ftp-password>");
 				FtpWebResponse ftpWebResponse = (FtpWebResponse)ftpWebRequest.GetResponse();
-				bool flag = !Directory.Exists("c:/gestgare/tempdwn");
-				if (flag)
+				if (!Directory.Exists("c:/gestgare/tempdwn"))
 				{
 					Directory.CreateDirectory("c:/GestGare/tempdwn");
 				}
 				string percorsoFile = "c:\\GestGare\\GestGare.exe";
-				bool flag2 = File.GetLastWriteTime(percorsoFile) < ftpWebResponse.LastModified;
-				if (flag2)
+				if (File.GetLastWriteTime(percorsoFile) < ftpWebResponse.LastModified)
 				{
 					this.aggiungilista("Aggiornamento Cruscotto disponibile, attendere prego...", "SUCCESS");
 					Application.DoEvents();
@@ -271,8 +262,7 @@ namespace GestGare_Cruscotto
 		private void timer2_Tick(object sender, EventArgs e)
 		{
 			this.timer2.Enabled = false;
-			bool flag = global::System.IO.Path.GetFileName(Assembly.GetEntryAssembly().Location) == "GestGareTemp.exe";
-			if (flag)
+			if (Path.GetFileName(Assembly.GetEntryAssembly().Location) == "GestGareTemp.exe")
 			{
 				File.Copy("C:/GestGare/tempdwn/GestGareTemp.exe", "C:/GestGare/GestGare.exe", true);
 				Process process = new Process();
@@ -282,13 +272,11 @@ namespace GestGare_Cruscotto
 				Application.Exit();
 				return;
 			}
-			bool flag2 = global::System.IO.Path.GetFileName(Assembly.GetEntryAssembly().Location) == "GestGare.exe" && File.Exists("c:/GestGare/tempdwn/GestGareTemp.exe");
-			if (flag2)
+			if (Path.GetFileName(Assembly.GetEntryAssembly().Location) == "GestGare.exe" && File.Exists("c:/GestGare/tempdwn/GestGareTemp.exe"))
 			{
 				File.Delete("c:/Gestgare/tempdwn/GestGareTemp.exe");
 			}
-			bool flag3 = this.controllaaggiornamenticruscotto();
-			if (flag3)
+			if (this.controllaaggiornamenticruscotto())
 			{
 				return;
 			}
