@@ -37,12 +37,12 @@ namespace GestGare_Cruscotto
 			process.Start();
 		}
 
-		private void aggiungilista(string a, string b)
+		private void aggiungilista(string descrizione, string esito)
 		{
 			ListViewItem listViewItem = new ListViewItem();
 			listViewItem.Text = DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss");
-			listViewItem.SubItems.Add(a);
-			listViewItem.SubItems.Add(b);
+			listViewItem.SubItems.Add(descrizione);
+			listViewItem.SubItems.Add(esito);
 			this.risultati.Items.Add(listViewItem);
 		}
 
